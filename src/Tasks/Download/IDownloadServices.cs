@@ -1,0 +1,26 @@
+using System.Runtime.InteropServices;
+
+namespace ZALRELIN.Tasks.Download
+{
+    [ComVisible(false)]
+    public delegate void DownloadFileTaskEventHandler(object sender, IDownloadFileTaskEventArgs e);
+
+    public interface IDownloadFileTaskEventArgs
+    {
+        IDownloadFileTask Task { get; }
+    }
+
+    /// <summary>
+    /// Raises TaskAdded and TaskRemoved as the Tasks collection changes, and caps concurrent
+    /// downloads with MaxParallelTaskCount.
+    /// </summary>
+    public interface IDownloadServices
+    {
+        IDownloadFileTaskCollection Tasks { get; }
+
+        event DownloadFileTaskEventHandler TaskAdded;
+        event DownloadFileTaskEventHandler TaskRemoved;
+
+        int MaxParallelTaskCount { get; set; }
+    }
+}
