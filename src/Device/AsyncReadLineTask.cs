@@ -12,8 +12,7 @@ namespace ZALRELIN.Device
         private AsyncTaskReadLineEventHandler newOutputLine;
 
         /// <summary>
-        /// True only while at least one NewOutputLine handler is attached at the time of the last
-        /// add.
+        /// True only while at least one NewOutputLine handler is attached.
         /// </summary>
         protected bool handledOutput;
         private StringBuilder responseMsg;
@@ -25,8 +24,8 @@ namespace ZALRELIN.Device
         }
 
         /// <summary>
-        /// Child output is appended directly, without a separating newline, after the base
-        /// handling.
+        /// Child output is appended after the base handling, on a new line as OnNewOutputLine
+        /// joins lines.
         /// </summary>
         protected override void AssignChildTaskResult(IAsyncTaskCompletedEventArgs result)
         {
@@ -34,6 +33,11 @@ namespace ZALRELIN.Device
             AsyncReadLineTask task = (result.Task as AsyncReadLineTask);
             if (task != null)
             {
+                if (responseMsg.Length > 0 && task.responseMsg.Length > 0)
+                {
+                    responseMsg.AppendLine();
+                }
+
                 responseMsg.Append(task.responseMsg.ToString());
             }
         }
@@ -80,10 +84,9 @@ namespace ZALRELIN.Device
             add
             {
                 this.newOutputLine += value;
-                // Recomputed on each add; removing a handler does not update this flag.
                 handledOutput = (this.newOutputLine != null);
             }
-            remove { this.newOutputLine -= value; }
+            remove { this.newOutputLine -= value; handledOutput = (this.newOutputLine != null); }
         }
 
         #region IAsyncReadLineTask Members

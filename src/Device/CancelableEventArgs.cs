@@ -2,6 +2,11 @@ using System.ComponentModel;
 
 namespace ZALRELIN.Device
 {
+    public interface ICancelEventArgs
+    {
+        bool Cancel { get; set; }
+    }
+
     /// <summary>
     /// Exposes the inherited Cancel flag through ICancelEventArgs, so both views read and write the
     /// same value.

@@ -20,6 +20,16 @@ namespace ZALRELIN.Device
         Change = 3
     }
 
+    public enum MobileSyncSupports
+    {
+        None
+    }
+
+    public enum MobileSyncMethods
+    {
+        None
+    }
+
     public interface IMobileReadSync
     {
         SyncState SyncState { get; }

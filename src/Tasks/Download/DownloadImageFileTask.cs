@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace ZALRELIN.Tasks.Download
 {
@@ -73,16 +75,16 @@ namespace ZALRELIN.Tasks.Download
                             UriComponents.Path, UriFormat.Unescaped);
                     }
 
-                    // The dot is stripped here because the format adds it back. With no extension
-                    // the name still ends in a dot, as "a_123.".
+                    // The dot is stripped here because the format adds it back, only when there is
+                    // an extension.
                     string extension = Path.GetExtension(name).TrimStart(new char[] { '.' });
                     string fileName = Path.GetFileNameWithoutExtension(name);
 
                     // The hash of the whole address separates addresses that share a last segment.
-                    // The uint cast keeps the name free of a minus sign, so a hash of -5 becomes
-                    // 4294967291.
-                    return string.Format("{0}_{1}.{2}", fileName,
-                        ((uint)imageUrl.GetHashCode()).ToString(), extension);
+                    // It is the same in every run, so a cached file is found again.
+                    uint hash = BitConverter.ToUInt32(SHA256.HashData(Encoding.UTF8.GetBytes(imageUrl)), 0);
+                    return string.Format(extension.Length > 0 ? "{0}_{1}.{2}" : "{0}_{1}", fileName,
+                        hash.ToString(), extension);
                 }
                 catch (Exception)
                 {

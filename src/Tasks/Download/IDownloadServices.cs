@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 
 namespace ZALRELIN.Tasks.Download
@@ -8,6 +9,21 @@ namespace ZALRELIN.Tasks.Download
     public interface IDownloadFileTaskEventArgs
     {
         IDownloadFileTask Task { get; }
+    }
+
+    public class DownloadFileTaskEventArgs : EventArgs, IDownloadFileTaskEventArgs
+    {
+        private IDownloadFileTask task;
+
+        public DownloadFileTaskEventArgs(IDownloadFileTask task)
+        {
+            this.task = task;
+        }
+
+        public IDownloadFileTask Task
+        {
+            get { return task; }
+        }
     }
 
     /// <summary>
