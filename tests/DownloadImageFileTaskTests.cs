@@ -113,7 +113,7 @@ namespace ZALRELIN.Tests
         {
             Assert.Equal("photo_3473454421.png", DownloadImageFileTask.GetImageCacheFileName("http://127.0.0.1/images/photo.png"));
             Assert.Equal("photo_2595713976", DownloadImageFileTask.GetImageCacheFileName("http://127.0.0.1/images/photo"));
-            Assert.Equal(string.Empty, DownloadImageFileTask.GetImageCacheFileName("images/photo.png"));
+            Assert.Throws<UriFormatException>(delegate { DownloadImageFileTask.GetImageCacheFileName("images/photo.png"); });
         }
     }
 }

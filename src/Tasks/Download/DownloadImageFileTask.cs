@@ -59,8 +59,7 @@ namespace ZALRELIN.Tasks.Download
             {
                 try
                 {
-                    // A relative or malformed address throws here. The catch turns that into an
-                    // empty name.
+                    // A relative or malformed address throws here, and the caller gets the error.
                     Uri uri = new Uri(imageUrl);
 
                     string name;
@@ -88,10 +87,10 @@ namespace ZALRELIN.Tasks.Download
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
-            // Null, empty or unparseable addresses give an empty name, so the cache path is just
-            // the folder.
+            // Null or empty addresses give an empty name, so the cache path is just the folder.
             return string.Empty;
         }
 
