@@ -57,38 +57,31 @@ namespace ZALRELIN.Tasks.Download
         {
             if (!string.IsNullOrEmpty(imageUrl))
             {
-                try
+                // A relative or malformed address throws here, and the caller gets the error.
+                Uri uri = new Uri(imageUrl);
+
+                string name;
+                if (uri.Segments.Length > 0)
                 {
-                    // A relative or malformed address throws here, and the caller gets the error.
-                    Uri uri = new Uri(imageUrl);
-
-                    string name;
-                    if (uri.Segments.Length > 0)
-                    {
-                        name = Uri.UnescapeDataString(
-                            uri.Segments[uri.Segments.Length - 1]);
-                    }
-                    else
-                    {
-                        name = uri.GetComponents(
-                            UriComponents.Path, UriFormat.Unescaped);
-                    }
-
-                    // The dot is stripped here because the format adds it back, only when there is
-                    // an extension.
-                    string extension = Path.GetExtension(name).TrimStart(new char[] { '.' });
-                    string fileName = Path.GetFileNameWithoutExtension(name);
-
-                    // The hash of the whole address separates addresses that share a last segment.
-                    // It is the same in every run, so a cached file is found again.
-                    uint hash = BitConverter.ToUInt32(SHA256.HashData(Encoding.UTF8.GetBytes(imageUrl)), 0);
-                    return string.Format(extension.Length > 0 ? "{0}_{1}.{2}" : "{0}_{1}", fileName,
-                        hash.ToString(), extension);
+                    name = Uri.UnescapeDataString(
+                        uri.Segments[uri.Segments.Length - 1]);
                 }
-                catch (Exception)
+                else
                 {
-                    throw;
+                    name = uri.GetComponents(
+                        UriComponents.Path, UriFormat.Unescaped);
                 }
+
+                // The dot is stripped here because the format adds it back, only when there is
+                // an extension.
+                string extension = Path.GetExtension(name).TrimStart(new char[] { '.' });
+                string fileName = Path.GetFileNameWithoutExtension(name);
+
+                // The hash of the whole address separates addresses that share a last segment.
+                // It is the same in every run, so a cached file is found again.
+                uint hash = BitConverter.ToUInt32(SHA256.HashData(Encoding.UTF8.GetBytes(imageUrl)), 0);
+                return string.Format(extension.Length > 0 ? "{0}_{1}.{2}" : "{0}_{1}", fileName,
+                    hash, extension);
             }
             // Null or empty addresses give an empty name, so the cache path is just the folder.
             return string.Empty;
