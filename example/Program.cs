@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using ZALRELIN.Tasks.Download;
 
 namespace ZALRELIN.Example
@@ -18,7 +19,7 @@ namespace ZALRELIN.Example
 
             foreach (IDownloadFileTask task in tasks)
             {
-                task.Wait(-1);
+                task.Wait(Timeout.Infinite);
                 System.Console.WriteLine("{0}: {1}", task.Url, task.Error != null ? task.Error.Message : task.Result);
             }
         }
